@@ -201,7 +201,7 @@ to the author at support@reviewtool.example:" + (char) 007 + "\n";
                   switch (args[++i].ToLower())
                   {
                      case "none":
-                        highlight.Wrapping = Highlighter.WrapType.NoWrap;
+                        highlight.Wrapping = Highlighter.WrapType.None;
                         break;
                      case "cut":
                         highlight.Wrapping = Highlighter.WrapType.Cut;

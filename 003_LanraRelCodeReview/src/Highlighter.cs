@@ -384,7 +384,9 @@ namespace LanraRel.CodeReview
 			int nCopyStart = 0;
 
 			int nLineLength = 0;
-			int ndx_breakpos = 0;
+			bool bLineCut = false;
+			int ndx_breakpos = -1;
+			int nBreakLength = 0;
 			for (int ndx = 0; ndx < sInput.Length; ndx++)
 			{
 				switch (sInput[ndx])
@@ -424,6 +426,7 @@ namespace LanraRel.CodeReview
 						// next line at zero.
 						sb.Append(sInput, nCopyStart, ndx - nCopyStart + 1);
 						nLineLength = 0;
+						bLineCut = false;
 						nCopyStart = ndx + 1;
 						continue;
 					}
@@ -439,8 +442,9 @@ namespace LanraRel.CodeReview
 					case '(':
 					case ')':
 						// Records the most recent point where the line may be broken when
-						// wrapping.
+						// wrapping, and the visible length up to and including it.
 						ndx_breakpos = ndx;
+						nBreakLength = nLineLength + 1;
 						break;
 				}
 
@@ -454,12 +458,15 @@ namespace LanraRel.CodeReview
 							throw new Exception("Not possible");
 
 						case WrapType.Cut :
-							// In Cut mode, text is written only at the single point where the
-							// length equals nCols. Later characters on the line are skipped until
-							// the newline resets the count.
-							if (nLineLength == nCols)
+							// In Cut mode, the line's text is written where it first reaches the
+							// cut point, column nCols - 1, where Wrap breaks. Later characters on
+							// the line are skipped until the newline resets the count. An entity
+							// counts its column without reaching this check, so the first reach
+							// can come one column later.
+							if (!bLineCut)
 							{
 								sb.Append(sInput, nCopyStart, ndx - nCopyStart);
+								bLineCut = true;
 							}
 
 							nCopyStart = ndx + 1;
@@ -478,9 +485,9 @@ namespace LanraRel.CodeReview
 							// Copy from one linebreak to the next
 							sb.Append(sInput, nCopyStart, ndx_breakpos - nCopyStart + 1);
 							sb.Append("\n" + m_sArrow);
-							// The new line already holds the arrow (3 columns) and the text
-							// carried over after the break point.
-							nLineLength = ndx - ndx_breakpos + m_nArrowLen;
+							// The new line already holds the arrow (3 columns) and the visible
+							// text carried over after the break point; tags there take no columns.
+							nLineLength = (ndx_breakpos == ndx ? 0 : nLineLength - nBreakLength) + m_nArrowLen;
 
 							nCopyStart = ndx_breakpos + 1;
 						}
