@@ -124,6 +124,24 @@ namespace LanraRel.CodeReview.Tests
 		}
 
 		[Fact]
+		public void PlainSourceAfterADiffCarriesNoDiffMarks()
+		{
+			Highlighter oHighlighter = new Highlighter();
+			oHighlighter.Language = "none";
+			oHighlighter.Statistics = true;
+			oHighlighter.SourceDifference = DifferenceTests.Diff("a\n", "b\n");
+			oHighlighter.SourceTextReader = new StringReader("c\nd");
+			oHighlighter.ApplyHighlighting();
+			Assert.Equal("c\nd", Pre(oHighlighter.HighlightedText));
+			Assert.Contains("<p>Number of lines: 2</p>", oHighlighter.HighlightedText);
+
+			oHighlighter.SourceDifference = DifferenceTests.Diff("a\n", "b\n");
+			oHighlighter.SourceString = "e";
+			oHighlighter.ApplyHighlighting();
+			Assert.Equal("e", Pre(oHighlighter.HighlightedText));
+		}
+
+		[Fact]
 		public void SyntaxesMarkTheirOwnConstructs()
 		{
 			Assert.Equal("<span class=\"pre\">#include &lt;x.h&gt;</span>\n<span class=\"com\">/* a\n \"b\" */</span><span class=\"keywd\">int</span> c <span class=\"sym\">=</span> <span class=\"num\">0x1F</span><span class=\"sym\">;</span> <span class=\"com\">// 'd'</span>",

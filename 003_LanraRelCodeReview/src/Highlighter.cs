@@ -597,7 +597,7 @@ namespace LanraRel.CodeReview
             {
                 m_oDifference = value;
                 // The difference string becomes the text to highlight. Setting a plain source
-                // afterwards leaves m_oDifference in place.
+                // afterwards clears m_oDifference.
                 m_sText = m_oDifference.DifferenceString;
             }
         }
@@ -612,6 +612,7 @@ namespace LanraRel.CodeReview
 				// Carriage returns are removed so that '\n' alone marks line ends in every later
 				// step.
 				m_sText = value.ReadToEnd().Replace("\r", "");
+				m_oDifference = null;
 				value.Close();
 			}
 		}
@@ -622,7 +623,7 @@ namespace LanraRel.CodeReview
         /// </summary>
         public string SourceString
         {
-            set { m_sText = value.Replace("\r", ""); }
+            set { m_sText = value.Replace("\r", ""); m_oDifference = null; }
         }
 
         /// <summary>
