@@ -482,7 +482,7 @@ namespace LanraRel.CodeReview
 					m_oHighlighter.TabSize			= oDlg.tabSize;
 					m_oHighlighter.Wrapping			= oDlg.wrapping;
 					// The wrap column is applied only when some wrapping is chosen.
-					if(oDlg.wrapping != Highlighter.WrapType.NONE)
+					if(oDlg.wrapping != Highlighter.WrapType.None)
 					{
 						m_oHighlighter.WrappingColumn = oDlg.wrapColumn;
 					}

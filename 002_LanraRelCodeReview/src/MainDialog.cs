@@ -144,7 +144,7 @@ namespace LanraRel.CodeReview
 
 		private void ddlWrap_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			txtWrapColumn.Visible = ddlWrap.SelectedIndex == (int) Highlighter.WrapType.WrapColumns;
+			txtWrapColumn.Visible = ddlWrap.SelectedIndex == (int) Highlighter.WrapType.Wrap;
 		}
 
 		private void IntegersOnly_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
@@ -247,7 +247,7 @@ namespace LanraRel.CodeReview
 			chkLineNumbers.Checked = bool.Parse((string) subKey.GetValue("lineNumbers", "true"));
 			chkStatistics.Checked = bool.Parse((string) subKey.GetValue("statistics", "true"));
 			txtTabs.Text = (string) subKey.GetValue("tabsize", "3");
-			ddlWrap.SelectedIndex = (int) subKey.GetValue("wrap", Highlighter.WrapType.WrapColumns);
+			ddlWrap.SelectedIndex = (int) subKey.GetValue("wrap", Highlighter.WrapType.Wrap);
 			txtWrapColumn.Text = (string) subKey.GetValue("wrapColumn", "80");
 			// A stored name other than color, bw or both is taken as a CSS file path.
 			setDDLStyle((string) subKey.GetValue("style", "both"));
