@@ -8,21 +8,33 @@ using Xunit;
 
 namespace LanraRel.CodeReview.Tests
 {
-	// Runs CodeReviewCmd.Main as a user does, on files written to a fresh folder.
-	public class CmdTests : IDisposable
+	// A fresh folder for each test's files. It is always the same folder, so the one that Mono's
+	// file dialogs remember from the last test exists again.
+	public class TempFiles : IDisposable
 	{
-		internal readonly string Dir = Path.Combine(Path.GetTempPath(), "crtest" + Guid.NewGuid().ToString("N"));
+		internal readonly string Dir = Path.Combine(Path.GetTempPath(), "codereview-tests");
 
-		public CmdTests() { Directory.CreateDirectory(Dir); }
+		public TempFiles()
+		{
+			if (Directory.Exists(Dir))
+				Directory.Delete(Dir, true);
+			Directory.CreateDirectory(Dir);
+		}
 
 		public void Dispose() { Directory.Delete(Dir, true); }
 
 		internal string Write(string sName, string sText)
 		{
 			string sPath = Path.Combine(Dir, sName);
+			Directory.CreateDirectory(Path.GetDirectoryName(sPath));
 			File.WriteAllText(sPath, sText);
 			return sPath;
 		}
+	}
+
+	// Runs CodeReviewCmd.Main as a user does.
+	public class CmdTests : TempFiles
+	{
 
 		internal static string Run(params string[] args)
 		{
