@@ -2,6 +2,7 @@
 // markup as read-only, selectable text, whose selection is the document's selection, and it
 // raises the document's oncontextmenu on a right-click. ExecWB deletes and undoes in the
 // document; print, print preview and page setup only print a line on standard output.
+using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -21,7 +22,6 @@ namespace AxSHDocVw
 			m_oView.WordWrap = false;
 			m_oView.HideSelection = false;
 			m_oView.ScrollBars = ScrollBars.Both;
-			m_oView.Dock = DockStyle.Fill;
 			m_oView.Font = new Font(FontFamily.GenericMonospace, 9);
 			// An empty menu keeps the text box's own menu away; the page's menu is the program's.
 			m_oView.ContextMenu = new ContextMenu();
@@ -49,6 +49,14 @@ namespace AxSHDocVw
 		public void ExecWB(OLECMDID cmdID, OLECMDEXECOPT cmdexecopt, ref object pvaIn, ref object pvaOut)
 		{
 			m_oDocument.Exec(cmdID);
+		}
+
+		// The text box fills the control. It is sized here, since Mono lays out no docked child
+		// while the control is hidden.
+		protected override void OnSizeChanged(EventArgs e)
+		{
+			base.OnSizeChanged(e);
+			m_oView.Size = ClientSize;
 		}
 
 		private void View_MouseUp(object sender, MouseEventArgs e)
