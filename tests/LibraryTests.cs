@@ -96,6 +96,9 @@ namespace LanraRel.CodeReview.Tests
 		{
 			Action<Highlighter> oCut = h => { h.Wrapping = Highlighter.WrapType.Cut; h.WrappingColumn = 10; };
 			Assert.Equal("012345678\nshort\n012345678&lt;\n", Pre(Highlight("none", "0123456789abc\nshort\n012345678<yz\n", oCut)));
+			Assert.Equal("012345678\n", Pre(Highlight("none", "0123456789 <\n", oCut)));
+			Assert.Equal("<span class=\"keywd\">int</span> a<span class=\"sym\"></span><span class=\"keywd\"></span><span class=\"sym\"></span>\n",
+				Pre(Highlight("java", "int abc; int k;\n", h => { h.Wrapping = Highlighter.WrapType.Cut; h.WrappingColumn = 6; })));
 		}
 
 		[Fact]
@@ -121,6 +124,12 @@ namespace LanraRel.CodeReview.Tests
 			Assert.Contains("<tr><td>Unchanged lines: </td><td>2</td></tr>\n<tr><td>Deleted lines: </td><td>1</td></tr>\n<tr><td>Inserted lines: </td><td>1</td></tr>\n<tr><td>Lines in diff: </td><td>4</td></tr>\n<tr><td>Lines in first text: </td><td>3</td></tr>", sHtml);
 
 			Assert.Contains("<p>Number of lines: 3</p>", Highlight("none", "a\nb\nc", h => h.Statistics = true));
+
+			oHighlighter.Language = "java";
+			oHighlighter.SourceDifference = DifferenceTests.Diff("/* a\nb */\n", "/* x\nb */\n");
+			oHighlighter.ApplyHighlighting();
+			Assert.Equal("<span class=\"delete\"><span class=\"com\">/* a</span></span>\n<span class=\"insert\"><span class=\"com\">/* x</span></span>\n<span class=\"com\">b */</span>\n",
+				Pre(oHighlighter.HighlightedText));
 		}
 
 		[Fact]
@@ -144,7 +153,7 @@ namespace LanraRel.CodeReview.Tests
 		[Fact]
 		public void SyntaxesMarkTheirOwnConstructs()
 		{
-			Assert.Equal("<span class=\"pre\">#include &lt;x.h&gt;</span>\n<span class=\"com\">/* a\n \"b\" */</span><span class=\"keywd\">int</span> c <span class=\"sym\">=</span> <span class=\"num\">0x1F</span><span class=\"sym\">;</span> <span class=\"com\">// 'd'</span>",
+			Assert.Equal("<span class=\"pre\">#include &lt;x.h&gt;</span>\n<span class=\"com\">/* a</span>\n<span class=\"com\"> \"b\" */</span><span class=\"keywd\">int</span> c <span class=\"sym\">=</span> <span class=\"num\">0x1F</span><span class=\"sym\">;</span> <span class=\"com\">// 'd'</span>",
 				Pre(Highlight("cpp", "#include <x.h>\n/* a\n \"b\" */int c = 0x1F; // 'd'")));
 			Assert.Equal("<span class=\"string\">@\"a\\\"</span> <span class=\"string\">'\\''</span>", Pre(Highlight("csharp", "@\"a\\\" '\\''")));
 			Assert.Equal("#x", Pre(Highlight("java", "#x")));

@@ -187,7 +187,7 @@ namespace LanraRel.CodeReview
                     // the marked area.
                     next = tmp.IndexOf('\n', ndx);
                     if (next == -1)
-                        next = tmp.Length - 1;
+                        next = tmp.Length;
                 }
                 else
                 {
@@ -356,8 +356,10 @@ namespace LanraRel.CodeReview
 					// Check for a delete command in which case we comment out the text in question
 					if (!oMatch.sStyle.Equals(m_sDeleteCommand))
 					{
+						// A match that spans lines is closed at each line end and opened again on
+						// the next line, so the per-line spans of HighlightDifferences nest inside.
 						sb.Append("<span class=\"" + oMatch.sStyle + "\">");
-						sb.Append(XHTMLEscape(m_sText.Substring(oMatch.nIndex, oMatch.nLength)));
+						sb.Append(XHTMLEscape(m_sText.Substring(oMatch.nIndex, oMatch.nLength)).Replace("\n", "</span>\n<span class=\"" + oMatch.sStyle + "\">"));
 						sb.Append("</span>");
 					}
 					else
@@ -402,6 +404,12 @@ namespace LanraRel.CodeReview
 						}
 						else
 						{
+							// Past the cut point only the tags are kept, so every span still closes.
+							if (bLineCut)
+							{
+								sb.Append(sInput, ndx, ndx_end - ndx + 1);
+								nCopyStart = ndx_end + 1;
+							}
 							ndx = ndx_end;
 							continue;
 						}
@@ -416,6 +424,9 @@ namespace LanraRel.CodeReview
 						{
 							ndx = ndx_end;
 						}
+						// An entity past the cut point is dropped like any other character.
+						if (bLineCut)
+							nCopyStart = ndx + 1;
 						nLineLength++;
 						continue;
 					}
@@ -460,7 +471,8 @@ namespace LanraRel.CodeReview
 						case WrapType.Cut :
 							// In Cut mode, the line's text is written where it first reaches the
 							// cut point, column nCols - 1, where Wrap breaks. Later characters on
-							// the line are skipped until the newline resets the count. An entity
+							// the line, but not its tags, are skipped until the newline resets the
+							// count. An entity
 							// counts its column without reaching this check, so the first reach
 							// can come one column later.
 							if (!bLineCut)
@@ -646,6 +658,7 @@ namespace LanraRel.CodeReview
                 {
                     TextReader cssInput = new StreamReader(value, true);
                     m_sCSS = cssInput.ReadToEnd();
+                    cssInput.Close();
                 }
             }
         }
