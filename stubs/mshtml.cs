@@ -319,7 +319,6 @@ namespace mshtml
 		{
 			public EventObj(int x, int y)
 			{
-				returnValue = true;
 				this.x = x;
 				this.y = y;
 			}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -216,6 +217,16 @@ namespace LanraRel.CodeReview.Tests
 				Assert.DoesNotContain("class=\"insert\"", sPage);
 				Assert.Contains("<p>Number of lines: 5</p>", sPage);
 				Assert.Equal(new object[] { "v1.cs", "v1.cs" }, List(f).Items.Cast<object>().ToArray());
+
+				// Empty number boxes give the dialog's first values, tab size 3 and column 80.
+				Answer(Review(s1, "", d =>
+				{
+					Get<ComboBox>(d, "ddlWrap").SelectedIndex = 2;
+					Get<TextBox>(d, "txtWrapColumn").Text = "";
+					Get<TextBox>(d, "txtTabs").Text = "";
+				}));
+				Click(f, "mnuFileReviewFiles");
+				Assert.Contains("\n   <span class=\"keywd\">int</span>  A", Page(f));
 			});
 		}
 
@@ -347,9 +358,12 @@ namespace LanraRel.CodeReview.Tests
 				oOut.ToString().Replace("\r", ""));
 		}
 
-		static string ClipboardHtml()
+		// The markup between the StartFragment and EndFragment offsets of the clipboard's HTML.
+		static string ClipboardFragment()
 		{
-			return new StreamReader((Stream) Clipboard.GetDataObject().GetData(DataFormats.Html)).ReadToEnd();
+			string sData = new StreamReader((Stream) Clipboard.GetDataObject().GetData(DataFormats.Html)).ReadToEnd();
+			int nStart = int.Parse(Regex.Match(sData, @"StartFragment:(\d+)").Groups[1].Value);
+			return sData.Substring(nStart, int.Parse(Regex.Match(sData, @"EndFragment:(\d+)").Groups[1].Value) - nStart);
 		}
 
 		[Fact]
@@ -359,27 +373,61 @@ namespace LanraRel.CodeReview.Tests
 			{
 				OpenTwo(f);
 				Click(f, "mnuEditCopy");
-				Assert.Contains("<!--StartFragment--><html><head><title>b.cs</title></head><body><pre>Beta</pre></body></html><!--EndFragment-->", ClipboardHtml());
+				Assert.Equal("<html><head><title>b.cs</title></head><body><pre>Beta</pre></body></html>", ClipboardFragment());
 				Assert.Equal("b.csBeta", Clipboard.GetDataObject().GetData(DataFormats.Text));
 
 				Select(f, "et");
 				Click(f, "mnuEditCut");
-				Assert.Contains("<!--StartFragment--><html><head><title>b.cs</title></head><body><pre>et</pre></body><!--EndFragment-->", ClipboardHtml());
+				Assert.Equal("<html><head><title>b.cs</title></head><body><pre>et</pre></body>", ClipboardFragment());
 				Assert.Contains("<pre>Ba</pre>", Page(f));
 				Click(f, "mnuEditUndo");
 				Assert.Contains("<pre>Beta</pre>", Page(f));
 
 				ContextMenu oMenu = Get<ContextMenu>(f, "mnuRightClick");
 				bool bDeleteEnabled = false;
+				int nPopups = 0;
 				oMenu.Popup += delegate
 				{
+					nPopups++;
 					bDeleteEnabled = Get<MenuItem>(f, "mnuRightClickDelete").Enabled;
 					f.BeginInvoke(new MethodInvoker(() => typeof(ContextMenu).GetMethod("Hide", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(oMenu, null)));
 				};
 				Select(f, "Beta");
 				Raise(View(f), "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 30, 40, 0));
 				Assert.True(bDeleteEnabled);
+				Assert.Equal(1, nPopups);
 				Assert.Equal(f, oMenu.SourceControl);
+			});
+		}
+
+		class EventObj : mshtml.IHTMLEventObj
+		{
+			public object returnValue { get; set; }
+			public int x { get { return 0; } }
+			public int y { get { return 0; } }
+		}
+
+		[Fact]
+		public void PageEventsGoOnUnlessAHandlerCancels()
+		{
+			BrowserEventHacker oHacker = new BrowserEventHacker();
+			Assert.True(((mshtml.HTMLDocumentEvents2) oHacker).onclick(new EventObj()));
+			oHacker.onclick += e => e.returnValue = false;
+			Assert.False(((mshtml.HTMLDocumentEvents2) oHacker).onclick(new EventObj()));
+		}
+
+		[Fact]
+		public void WaitCursorRestoresAFormWithoutAMenu()
+		{
+			OnUiThread(() =>
+			{
+				using (Form oForm = new Form())
+				{
+					using (new WaitCursorFix(oForm, true))
+						Assert.False(oForm.Enabled);
+					Assert.True(oForm.Enabled);
+					Assert.Equal(Cursors.Default, oForm.Cursor);
+				}
 			});
 		}
 

@@ -108,10 +108,10 @@ namespace LanraRel.CodeReview {
       if ( onbeforeactivate != null) {
         onbeforeactivate( pEvtObj );
       }
-      // The cast unboxes returnValue, so it throws if no value of type bool was set on the event
-      // object; a handler that wants to cancel sets returnValue to false, and that value is what
-      // the page receives.
-      return( ( bool ) pEvtObj.returnValue);
+      // An event whose returnValue no handler set lets the page go on with its default action; a
+      // handler that wants to cancel sets returnValue to false, and that value is what the page
+      // receives.
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent onbeforedeactivate;
 			
@@ -119,7 +119,7 @@ namespace LanraRel.CodeReview {
       if ( onbeforedeactivate != null) {
         onbeforedeactivate( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent onbeforeeditfocus;
 			
@@ -134,7 +134,7 @@ namespace LanraRel.CodeReview {
       if ( onbeforeupdate != null) {
         onbeforeupdate( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent oncellchange;
 			
@@ -149,7 +149,7 @@ namespace LanraRel.CodeReview {
       if ( onclick != null) {
         onclick( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent oncontextmenu;
 			
@@ -160,7 +160,7 @@ namespace LanraRel.CodeReview {
       if ( oncontextmenu != null) {
         oncontextmenu( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent oncontrolselect;
 			
@@ -168,7 +168,7 @@ namespace LanraRel.CodeReview {
       if ( oncontrolselect != null) {
         oncontrolselect( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent ondataavailable;
 			
@@ -197,7 +197,7 @@ namespace LanraRel.CodeReview {
       if ( ondblclick != null) {
         ondblclick( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent ondeactivate;
 			
@@ -212,7 +212,7 @@ namespace LanraRel.CodeReview {
       if ( ondragstart != null) {
         ondragstart( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent onerrorupdate;
 			
@@ -220,7 +220,7 @@ namespace LanraRel.CodeReview {
       if ( onerrorupdate != null) {
         onerrorupdate( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent onfocusin;
 			
@@ -242,7 +242,7 @@ namespace LanraRel.CodeReview {
       if ( onhelp != null) {
         onhelp( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent onkeydown;
 			
@@ -257,7 +257,7 @@ namespace LanraRel.CodeReview {
       if ( onkeypress != null) {
         onkeypress( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent onkeyup;
 			
@@ -307,7 +307,7 @@ namespace LanraRel.CodeReview {
       if ( onmousewheel != null) {
         onmousewheel( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent onpropertychange;
 			
@@ -336,7 +336,7 @@ namespace LanraRel.CodeReview {
       if ( onrowexit != null) {
         onrowexit( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent onrowsdelete;
 			
@@ -365,7 +365,7 @@ namespace LanraRel.CodeReview {
       if ( onselectstart != null) {
         onselectstart( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
     public event BrowserEvent onstop;
 			
@@ -373,7 +373,7 @@ namespace LanraRel.CodeReview {
       if ( onstop != null) {
         onstop( pEvtObj );
       }
-      return( ( bool ) pEvtObj.returnValue);
+      return( pEvtObj.returnValue == null || ( bool ) pEvtObj.returnValue);
     }
             
     /// <summary>

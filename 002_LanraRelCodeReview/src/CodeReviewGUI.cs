@@ -432,14 +432,15 @@ namespace LanraRel.CodeReview
 			}
 			else
 			{
-				StreamReader sr1 = new StreamReader(fileName1, true);
-				StreamReader sr2 = new StreamReader(fileName2, true);
-				
-				m_oDifference.ApplyDifference(sr1, sr2);
-				m_oHighlighter.SourceDifference = m_oDifference;
+				using(StreamReader sr1 = new StreamReader(fileName1, true))
+				using(StreamReader sr2 = new StreamReader(fileName2, true))
+				{
+					m_oDifference.ApplyDifference(sr1, sr2);
+					m_oHighlighter.SourceDifference = m_oDifference;
 
-				sr2.Close();
-				sr1.Close();
+					sr2.Close();
+					sr1.Close();
+				}
 			}
 
 			m_oHighlighter.ApplyHighlighting();
@@ -598,14 +599,18 @@ namespace LanraRel.CodeReview
 				mshtml.HTMLDocument oDoc = (mshtml.HTMLDocument) axWebBrowser1.Document;
 
 				// A new hacker is made only when the browser hands back a different document
-				// object. Otherwise the existing one is reused.
+				// object. Otherwise the existing one is reused, with its handlers already attached.
 				if(m_beh == null || m_beh.Document != oDoc)
 				{
+					if(m_beh != null)
+					{
+						m_beh.Dispose();
+					}
 					m_beh = new BrowserEventHacker(oDoc);
-				}
 
-				m_beh.oncontextmenu		+= new BrowserEventHacker.BrowserEvent(document_oncontextmenu);
-				m_beh.onpropertychange	+= new BrowserEventHacker.BrowserEvent(document_onupdate);
+					m_beh.oncontextmenu		+= new BrowserEventHacker.BrowserEvent(document_oncontextmenu);
+					m_beh.onpropertychange	+= new BrowserEventHacker.BrowserEvent(document_onupdate);
+				}
 
 				layoutControls();
 			}
@@ -736,7 +741,7 @@ namespace LanraRel.CodeReview
 			String startFragment	= "<!--StartFragment-->";
 			String endFragment		= "<!--EndFragment-->";
 
-			int headerByteCount		= enc.GetByteCount(header);
+			int headerByteCount		= enc.GetByteCount(String.Format(header, 0, 0, 0, 0));
 			int startFragByteCount	= enc.GetByteCount(startFragment);
 			int htmlByteCount		= enc.GetByteCount(html);
 			int endFragByteCount	= enc.GetByteCount(endFragment);

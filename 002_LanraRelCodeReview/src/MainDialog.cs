@@ -102,13 +102,16 @@ namespace LanraRel.CodeReview
 		public string file2 { get { return txtFile2.Text; } }
 		public bool showLineNumbers { get { return chkLineNumbers.Checked; } }
 		public bool showStatistics { get { return chkStatistics.Checked; } }
-		public int tabSize { get { return int.Parse(txtTabs.Text); } }
+		/// <summary>
+		/// An empty box gives the dialog's first-run value, as does an empty wrap column box.
+		/// </summary>
+		public int tabSize { get { return txtTabs.Text.Length > 0 ? int.Parse(txtTabs.Text) : 3; } }
 		/// <summary>
 		/// The ddlWrap item order must match the Highlighter.WrapType values, because the index is
 		/// cast straight to the enum.
 		/// </summary>
 		public Highlighter.WrapType wrapping { get { return (Highlighter.WrapType) ddlWrap.SelectedIndex; } }
-		public int wrapColumn { get { return int.Parse(txtWrapColumn.Text); } }
+		public int wrapColumn { get { return txtWrapColumn.Text.Length > 0 ? int.Parse(txtWrapColumn.Text) : 80; } }
 		public string css { get { return getDDLStyle(); } }
 		public bool changedOnly { get { return chkChangedOnly.Checked; } }
 
@@ -208,7 +211,7 @@ namespace LanraRel.CodeReview
 			if (this.DialogResult == DialogResult.OK)
 			{
 				// CreateSubKey opens the per-user key, creating any missing level on first run.
-				RegistryKey subKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(Application.CompanyName).CreateSubKey(Application.ProductName);
+				RegistryKey subKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\" + Application.CompanyName + @"\" + Application.ProductName);
 
 				// In directory mode the folder itself is remembered. For files it is File 1's
 				// folder.
@@ -229,12 +232,13 @@ namespace LanraRel.CodeReview
 				subKey.SetValue("wrapColumn", txtWrapColumn.Text);
 				subKey.SetValue("style", getDDLStyle());
 				subKey.SetValue("changedOnly", chkChangedOnly.Checked);
+				subKey.Close();
 			}
 		}
 
 		private void LoadFromRegistry()
 		{
-			RegistryKey subKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software").CreateSubKey(Application.CompanyName).CreateSubKey(Application.ProductName);
+			RegistryKey subKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\" + Application.CompanyName + @"\" + Application.ProductName);
 
 			string defaultDir = (string) subKey.GetValue("defaultDir");
 			if (defaultDir != null)
@@ -252,6 +256,7 @@ namespace LanraRel.CodeReview
 			// A stored name other than color, bw or both is taken as a CSS file path.
 			setDDLStyle((string) subKey.GetValue("style", "both"));
 			chkChangedOnly.Checked = bool.Parse((string) subKey.GetValue("changedOnly", "true"));
+			subKey.Close();
 		}
 
 		/// <summary>

@@ -57,8 +57,9 @@ namespace LanraRel.CodeReview
 		private void EnableForm(bool enable)
 		{
 			_f.Enabled = enable;
-			foreach(MenuItem mi in _f.Menu.MenuItems)
-				mi.Enabled = enable;
+			if (_f.Menu != null)
+				foreach(MenuItem mi in _f.Menu.MenuItems)
+					mi.Enabled = enable;
 		}
 
 		public void Dispose()
