@@ -472,9 +472,8 @@ namespace LanraRel.CodeReview
 							// In Cut mode, the line's text is written where it first reaches the
 							// cut point, column nCols - 1, where Wrap breaks. Later characters on
 							// the line, but not its tags, are skipped until the newline resets the
-							// count. An entity
-							// counts its column without reaching this check, so the first reach
-							// can come one column later.
+							// count. An entity counts its column without reaching this check, so
+							// the first reach can come one column later.
 							if (!bLineCut)
 							{
 								sb.Append(sInput, nCopyStart, ndx - nCopyStart);
