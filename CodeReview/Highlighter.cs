@@ -155,7 +155,6 @@ namespace LanraRel.CodeReview
             // the next line of the text in this loop.
             ArrayList types = m_oDifference.DifferenceTypes;
             int ndx = 0;
-            int lineno = 0;
 
             foreach (Difference.Type type in types)
             {
@@ -204,9 +203,6 @@ namespace LanraRel.CodeReview
                     next += terminal.Length;
                 }
                 ndx = next + 1;
-
-                lineno++;
-
             }
 
             return tmp;

@@ -216,7 +216,7 @@ to the author at support@reviewtool.example:" + (char) 007 + "\n";
                            + args[i] + "?");
                   }
 
-                  // So far, only W_CUT and W_WRAP need the column.
+                  // So far, only Cut and Wrap need the column.
                   if (bNeedsColumn)
                   {
                      try
