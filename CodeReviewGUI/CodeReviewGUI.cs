@@ -7,7 +7,6 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Reflection;
-using LanraRel.CodeReview;
 using SHDocVw;
 
 namespace LanraRel.CodeReview
@@ -472,7 +471,7 @@ namespace LanraRel.CodeReview
 				if(dlgResult == DialogResult.OK)
 				{
 					//
-					// Configure our enginas
+					// Configure our engines
 					//
 					
 					m_oDifference.IgnoreCase		= oDlg.ignoreCase;
@@ -689,8 +688,7 @@ namespace LanraRel.CodeReview
 				mshtml.IHTMLDocument2 doc = (mshtml.IHTMLDocument2) axWebBrowser1.Document;
 				mshtml.IHTMLDocument3 doc3 = (mshtml.IHTMLDocument3) doc;
 				mshtml.IHTMLElementCollection eles = doc3.getElementsByTagName("html");
-				Object o0 = eles.item(0, 0);
-				mshtml.IHTMLElement eleHTML = (mshtml.IHTMLElement) o0;
+				mshtml.IHTMLElement eleHTML = (mshtml.IHTMLElement) eles.item(0, 0);
 
 				// The page title becomes the default file name, and ".html" is added unless
 				// already there: "Foo.cs" gives "Foo.cs.html".
@@ -706,9 +704,7 @@ namespace LanraRel.CodeReview
 				DialogResult saveResult = saveFileDialog1.ShowDialog();
 				if(saveResult == DialogResult.OK)
 				{
-					StreamWriter o;
-
-					using(o = new StreamWriter(saveFileDialog1.FileName, false))
+					using(StreamWriter o = new StreamWriter(saveFileDialog1.FileName, false))
 					{
 						o.Write(eleHTML.outerHTML);
 						o.Close();
@@ -858,8 +854,7 @@ namespace LanraRel.CodeReview
 					mshtml.IHTMLDocument3 oDoc3 = (mshtml.IHTMLDocument3) oDoc2;
 
 					mshtml.IHTMLElementCollection oEles = oDoc3.getElementsByTagName("html");
-					Object o0 = oEles.item(0,0);
-					mshtml.IHTMLElement oEle = (mshtml.IHTMLElement) o0;
+					mshtml.IHTMLElement oEle = (mshtml.IHTMLElement) oEles.item(0,0);
 
 					// Writes the shown page back only when the browser still holds this entry's
 					// page. The saved outerHTML keeps any cuts or deletes made in the browser, so
@@ -909,8 +904,7 @@ namespace LanraRel.CodeReview
 				{
 					// Just copy the outerHTML because it is the right thing to do
 					mshtml.IHTMLElementCollection oEles = oDoc3.getElementsByTagName("html");
-					Object o0 = oEles.item(0,0);
-					mshtml.IHTMLElement oEle = (mshtml.IHTMLElement) o0;
+					mshtml.IHTMLElement oEle = (mshtml.IHTMLElement) oEles.item(0,0);
 					
 					CopyHtmlToClipBoard(oEle.outerHTML, oEle.outerText);
 				}
@@ -919,8 +913,7 @@ namespace LanraRel.CodeReview
 					// Create our own header and trailer and copy the sucka
 
 					mshtml.IHTMLElementCollection oEles = oDoc3.getElementsByTagName("head");
-					Object o0 = oEles.item(0,0);
-					mshtml.IHTMLElement oEleHead = (mshtml.IHTMLElement) o0;
+					mshtml.IHTMLElement oEleHead = (mshtml.IHTMLElement) oEles.item(0,0);
 
 					mshtml.IHTMLTxtRange oTxtRange	= getSelection();
 					
@@ -974,8 +967,7 @@ namespace LanraRel.CodeReview
 		{
 			mshtml.IHTMLDocument2 oDoc2 = (mshtml.IHTMLDocument2) axWebBrowser1.Document;
 
-			Object oRange = oDoc2.selection.createRange();
-			return (mshtml.IHTMLTxtRange) oRange;
+			return (mshtml.IHTMLTxtRange) oDoc2.selection.createRange();
 		}
 
 		#endregion
@@ -1138,8 +1130,7 @@ namespace LanraRel.CodeReview
 					while(oHTM.scrollHeight == 0);
 
 					object oNull			= null;
-					short oDontPromptUser	= (short) OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER;
-					object oDLNO			= oDontPromptUser;
+					object oDontPromptUser	= (short) OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER;
 
 					// Page setup is prompted only once, before the first file. Every later print
 					// runs without a dialog.
@@ -1153,7 +1144,7 @@ namespace LanraRel.CodeReview
 
 					axWebBrowser1.ExecWB(OLECMDID.OLECMDID_PRINT, 
 										 OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER, 
-										 ref oDLNO,
+										 ref oDontPromptUser,
 										 ref oNull);
 				}
 

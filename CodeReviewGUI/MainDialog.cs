@@ -162,8 +162,7 @@ namespace LanraRel.CodeReview
 			// does not reopen it.
 			if (ddlStyle.SelectedIndex == 3)
 			{
-				DialogResult res = openCSSDialog.ShowDialog();
-				if (res == DialogResult.OK)
+				if (openCSSDialog.ShowDialog() == DialogResult.OK)
 					ddlStyle.Tag = openCSSDialog.FileName;
 				else
 					ddlStyle.SelectedIndex = 2;
